@@ -1,3 +1,4 @@
+using GurLoader.ExtensionMethods;
 using GurLoader.GlobalHotkey;
 using GurLoader.Preferences;
 using GurLoader.Service.HotKeyManager;
@@ -8,7 +9,7 @@ using GurLoader.Service.TaskExecution;
 using GurLoader.Util;
 using GurLoader.View;
 using GurLoader.ViewModel;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using Imgur.Net;
 using Imgur.Net.Auth;
 using System;
@@ -49,6 +50,8 @@ namespace GurLoader
             this.AppPreferences = GurLoaderPreferences.Load(new LocalIOFileOperations());
 
             TaskbarIcon = (TaskbarIcon)FindResource("TaskbarIcon");
+
+            TaskbarIcon.ForceCreate();
 
             TaskbarIcon.DataContext = new NotifyTrayViewModel(this.AppPreferences, new ApplicationWrapper(this), this.CommandManager);
 

@@ -1,5 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using System.Windows.Input;
+using GurLoader.ViewModel;
 
 namespace GurLoader.View
 {
@@ -15,6 +17,39 @@ namespace GurLoader.View
         public CaptureAreaWindow()
         {
             this.InitializeComponent();
+        }
+
+        private CaptureAreaViewModel Model
+        {
+            get { return (CaptureAreaViewModel)this.DataContext; }
+        }
+
+        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            this.CaptureMouse();
+            this.Model.StartSelection(e.GetPosition(this));
+        }
+
+        private void OnMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                this.Model.UpdateSelection(e.GetPosition(this));
+            }
+        }
+
+        private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            this.ReleaseMouseCapture();
+            this.Model.EndSelection(e.GetPosition(this));
+        }
+
+        private void OnKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape)
+            {
+                this.Model.CancelSelection();
+            }
         }
 
         /// <summary>

@@ -8,9 +8,6 @@ using GalaSoft.MvvmLight.Threading;
 using GurLoader.Util;
 using Imgur.Net;
 using Imgur.Net.Auth;
-using Imgur.Net.Feature;
-using GImage = Imgur.Net.Image;
-using GurLoader.Resources;
 
 namespace GurLoader.Service.ImgurTaskBuilder
 {

@@ -1,4 +1,3 @@
-using GurLoader.Service.ImgurTaskBuilder.Interfaces;
 using GurLoader.Util;
 using Imgur.Net;
 using System;

@@ -1,14 +1,11 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using GurLoader.Binding;
 using GurLoader.Preferences;
-using GurLoader.Resources;
 using GurLoader.Service.ImgurTaskBuilder;
 using GurLoader.Util;
 using GurLoader.View;
 using Imgur.Net;
-using Imgur.Net.Feature;
 
 namespace GurLoader.Service.MessageProcessing
 {

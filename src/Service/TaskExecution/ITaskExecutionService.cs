@@ -1,12 +1,9 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using GurLoader.Binding;
 using GurLoader.Service.ImgurTaskBuilder;
-using GurLoader.ViewModel.Notification;
 using GurLoader.ExtensionMethods;
 using GurLoader.Preferences;
-using GurLoader.Resources;
 using GurLoader.Util;
 
 namespace GurLoader.Service.TaskExecution

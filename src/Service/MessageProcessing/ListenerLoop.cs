@@ -13,8 +13,6 @@ namespace GurLoader.Service.MessageProcessing
     /// </summary>
     public class ListenerLoop
     {
-        private MailslotService mailslotService;
-
         public ListenerLoop(GurLoaderPreferences appPreferences, MessageProcessingService messageProcessingService, IAppConfiguration appConfiguration)
         {
             MessageProcessingService = messageProcessingService;
@@ -28,7 +26,7 @@ namespace GurLoader.Service.MessageProcessing
 
         public void Start()
         {
-            mailslotService = new MailslotService(AppConfiguration.Settings["mailslotName"]);
+            var mailslotService = new MailslotService(AppConfiguration.Settings["mailslotName"]);
             mailslotService.CommandReceived += OnCommandReceived;
             mailslotService.Start();
         }

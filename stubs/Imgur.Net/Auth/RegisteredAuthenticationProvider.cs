@@ -12,7 +12,6 @@ namespace Imgur.Net.Auth
         public RegisteredAuthenticationProvider(string clientId, string clientSecret, RegistrationTokenContext registrationTokens, Func<Uri, RegistrationTokenContext> signIn)
         {
             ClientId = clientId;
-            ClientSecret = clientSecret;
             RegistrationTokens = registrationTokens;
             SignIn = signIn;
         }
@@ -20,7 +19,6 @@ namespace Imgur.Net.Auth
         public event EventHandler<RegistrationTokensChangedEventArgs> RegistrationTokensChanged;
 
         public string ClientId { get; private set; }
-        public string ClientSecret { get; private set; }
         public RegistrationTokenContext RegistrationTokens { get; private set; }
         private Func<Uri, RegistrationTokenContext> SignIn { get; set; }
 

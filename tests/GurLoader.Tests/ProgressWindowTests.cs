@@ -49,7 +49,8 @@ namespace GurLoader.Tests
             Assert.False(model.RequestCancelCommand.CanExecute(null));
 
             task.Start();
-            Support.WaitUntil(() => model.CommandProgress != null);
+            // Both handlers run in the same report, the view model's first.
+            Support.WaitUntil(() => model.CommandProgress != null && firstReport != null);
             Assert.Same(firstReport, model.CommandProgress);
             Assert.True(model.RequestCancelCommand.CanExecute(null));
 

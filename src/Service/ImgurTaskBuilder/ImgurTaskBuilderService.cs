@@ -107,7 +107,8 @@ namespace GurLoader.Service.ImgurTaskBuilder
                 {
                     // Waiting with the token ends the wait as soon as cancellation is requested,
                     // even while uploads are still running. It surfaces as
-                    // OperationCanceledException.
+                    // OperationCanceledException, or as the cancelled work's fault when that
+                    // completes first, so any exception after cancellation counts as cancelled.
                     synchronizationTask.Wait(cancellationToken);
                     if (openWhenComplete)
                     {
@@ -115,7 +116,7 @@ namespace GurLoader.Service.ImgurTaskBuilder
                         Process.Start(LinkHelper.GetLinkUrl(synchronizationTask.Result.AlbumInfo));
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Exception) when (cancellationToken.IsCancellationRequested)
                 {
                     commandProgress.Status = "Operation cancelled.";
                     commandProgress.IsCancelled = true;
@@ -218,7 +219,7 @@ namespace GurLoader.Service.ImgurTaskBuilder
                         Process.Start(LinkHelper.GetLinkUrl(sync.Result.Results.First().ImageInfo));
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Exception) when (cancellationToken.IsCancellationRequested)
                 {
                     commandProgress.Status = "Operation cancelled.";
                     commandProgress.IsCancelled = true;

@@ -82,6 +82,8 @@ namespace GurLoader.Tests
             Assert.Equal("Operation cancelled.", model.CommandProgress.Children[0].Status);
             Assert.Equal("Image upload complete.", model.CommandProgress.Children[1].Status);
             Assert.All(model.CommandProgress.Children, child => Assert.True(child.IsCancelled));
+            Assert.Equal("Operation cancelled.", model.CommandProgress.Status);
+            Assert.True(model.CommandProgress.IsCancelled);
         }
     }
 }

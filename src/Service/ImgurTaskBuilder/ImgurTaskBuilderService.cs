@@ -203,7 +203,7 @@ namespace GurLoader.Service.ImgurTaskBuilder
                         progress.Report(commandProgress);
                         var resultsList = imageUploadStatusTasks.Select(task => task.Result).ToList();
                         return new BatchImageUploadResult(resultsList);
-                    });
+                    }, cancellationToken);
 
                 try
                 {

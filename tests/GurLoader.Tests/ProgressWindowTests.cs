@@ -6,6 +6,7 @@ using GurLoader.Service;
 using GurLoader.Service.ImgurTaskBuilder;
 using GurLoader.Util;
 using GurLoader.ViewModel;
+using Imgur.Net;
 using Xunit;
 
 namespace GurLoader.Tests
@@ -32,12 +33,13 @@ namespace GurLoader.Tests
         private readonly GurLoaderViewModel model;
         private readonly GatedStream gatedImage = new GatedStream(new byte[] { 0x89, 1 });
         private readonly Task<ImgurProcessResult> task;
+        private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+        private readonly ImageContent[] images;
 
         public ProgressWindowTests()
         {
-            var cancellationTokenSource = new CancellationTokenSource();
             model = new GurLoaderViewModel(progress, cancellationTokenSource, new CountingCommandManager());
-            var images = new[] { new ImageContent(gatedImage, "first.png"), new ImageContent(new MemoryStream(new byte[] { 0x89, 2 }), "second.png") };
+            images = new[] { new ImageContent(gatedImage, "first.png"), new ImageContent(new MemoryStream(new byte[] { 0x89, 2 }), "second.png") };
             task = Support.AnonymousTaskBuilder().UploadImages(images, progress, cancellationTokenSource.Token, true, new InlineDispatcher(), false);
         }
 
@@ -68,15 +70,22 @@ namespace GurLoader.Tests
             Assert.Equal(new byte[] { 0x89, 1 }, File.ReadAllBytes(Support.LocalPath(link)));
         }
 
-        [Fact]
-        public void CancelMarksEveryImageCancelledAndTheUnfinishedOnesSaySo()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CancelMarksEveryImageCancelledAndTheUnfinishedOnesSaySo(bool album)
         {
-            task.Start();
+            // The album upload reports its progress as soon as it is built; the batch only once it runs.
+            var upload = album ? Support.AnonymousTaskBuilder().UploadAlbum(images, "Trip", "Holiday", LayoutStyle.grid, progress, cancellationTokenSource.Token, true, new InlineDispatcher(), false) : task;
+            upload.Start();
             Support.WaitUntil(() => model.CommandProgress != null && model.CommandProgress.Children.Count == 2 && model.CommandProgress.Children[1].IsComplete);
 
             model.RequestCancelCommand.Execute(null);
-            Support.WaitUntil(() => task.IsCompleted);
+            Support.WaitUntil(() => upload.IsCompleted);
             gatedImage.Gate.Set();
+
+            // A cancelled upload ends with no result rather than faulting.
+            Assert.Null(upload.Result);
 
             Assert.False(model.RequestCancelCommand.CanExecute(null));
             Assert.Equal("Operation cancelled.", model.CommandProgress.Children[0].Status);

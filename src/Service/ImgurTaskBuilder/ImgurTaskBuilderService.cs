@@ -131,6 +131,8 @@ namespace GurLoader.Service.ImgurTaskBuilder
                         child.IsCancelled = true;
                     }
                     progress.Report(commandProgress);
+                    // The cancelled work has no result to read, so the upload ends without one.
+                    return null;
                 }
 
                 return synchronizationTask.Result;
@@ -181,7 +183,7 @@ namespace GurLoader.Service.ImgurTaskBuilder
                     var imageUploadStatusTask = imageUploadTask.ContinueWith(antecedents =>
                     {
                         imgProgress.ProgressPercentage = 100;
-                        imgProgress.Status = "Image upload complete.";
+                        imgProgress.Status = antecedents.Result == null ? "Image upload failed." : "Image upload complete.";
                         imgProgress.Result = antecedents.Result;
 
                         progress.Report(commandProgress);
@@ -215,8 +217,10 @@ namespace GurLoader.Service.ImgurTaskBuilder
 
                     if (openWhenComplete)
                     {
-                        // Only the first image's link is opened.
-                        Process.Start(LinkHelper.GetLinkUrl(sync.Result.Results.First().ImageInfo));
+                        // Only the link of the first image that uploaded is opened; a failed image has
+                        // no result.
+                        var firstUploaded = sync.Result.Results.FirstOrDefault(result => result != null);
+                        if (firstUploaded != null) Process.Start(LinkHelper.GetLinkUrl(firstUploaded.ImageInfo));
                     }
                 }
                 catch (Exception) when (cancellationToken.IsCancellationRequested)
@@ -232,6 +236,8 @@ namespace GurLoader.Service.ImgurTaskBuilder
                         child.IsCancelled = true;
                     }
                     progress.Report(commandProgress);
+                    // The cancelled work has no result to read, so the upload ends without one.
+                    return null;
                 }
 
                 return sync.Result;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using GurLoader.Preferences;
 using GurLoader.Service.ImgurTaskBuilder;
+using GurLoader.Service.Mailslot;
 using GurLoader.Service.MessageProcessing;
 using Xunit;
 
@@ -89,6 +90,18 @@ namespace GurLoader.Tests
             args.Task.Start();
             var batch = Assert.IsType<BatchImageUploadResult>(args.Task.Result);
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Support.LocalPath(Assert.Single(batch.Results).ImageInfo.Link)));
+        }
+
+        [Fact]
+        public void DisposeClosesTheSlotEvenWhilePollingStillSleeps()
+        {
+            var service = new MailslotService(slot, 300000);
+            service.Start();
+            Support.WaitUntil(() => service.IsRunning);
+
+            // Stop waits ten seconds for the polling task, which sleeps on for five minutes.
+            service.Dispose();
+            Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "mailslot", slot)));
         }
     }
 }

@@ -93,10 +93,13 @@ namespace GurLoader.Service.Mailslot
                     // If GetNextMessage returns with a message, then act
                     if (!string.IsNullOrEmpty(message))
                     {
-                        if (CommandReceived != null)
+                        // Copy the handler so an unsubscribe between the null check and the call cannot
+                        // lead to a null reference.
+                        var commandReceived = CommandReceived;
+                        if (commandReceived != null)
                         {
                             // Handlers run on the polling thread, not the UI thread.
-                            CommandReceived(this, new CommandEventArgs(message));
+                            commandReceived(this, new CommandEventArgs(message));
                         }                        
                     }                    
                 }
@@ -146,13 +149,16 @@ namespace GurLoader.Service.Mailslot
                 if (listenerTask != null)
                 {
                     // Task.Dispose throws on a task that hasn't completed, so polling is stopped
-                    // first.
+                    // first. A task that Stop's wait did not see end is left to end on its own.
                     if (!listenerTask.IsCompleted)
                     {
                         Stop();
                     }
                     
-                    listenerTask.Dispose();
+                    if (listenerTask.IsCompleted)
+                    {
+                        listenerTask.Dispose();
+                    }
                 }
 
                 mailslotServer.Dispose();

@@ -13,6 +13,8 @@ namespace GurLoader.Service
     public class CommandProgressEx : CommandProgress, ICommandProgressEx
     {
         protected IDispatcher Dispatcher { get; private set; }
+        // Guards Children, so a count over it on a worker thread never meets an add or remove.
+        protected readonly object _lock = new object();
 
         public CommandProgressEx(Command command, int progressPercentage, string status, List<CommandProgress> children, IDispatcher dispatcher) : base(command, progressPercentage, status)
         {
@@ -30,7 +32,7 @@ namespace GurLoader.Service
         public void AddChild(CommandProgress progress)
         {
             if (progress == null) return;
-            Dispatcher.Invoke((Action<CommandProgress>) (obj => { Children.Add(obj); }), DispatcherPriority.Normal, progress);
+            Dispatcher.Invoke((Action<CommandProgress>) (obj => { lock (_lock) Children.Add(obj); }), DispatcherPriority.Normal, progress);
         }
 
         /// <summary>
@@ -39,7 +41,7 @@ namespace GurLoader.Service
         public void RemoveChild(CommandProgress progress)
         {
             if (progress == null) return;
-            Dispatcher.Invoke((Action<CommandProgress>) (obj => { Children.Remove(obj); }), DispatcherPriority.Normal, progress);
+            Dispatcher.Invoke((Action<CommandProgress>) (obj => { lock (_lock) Children.Remove(obj); }), DispatcherPriority.Normal, progress);
         }
     }
 }

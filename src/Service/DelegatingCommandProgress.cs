@@ -17,8 +17,6 @@ namespace GurLoader.Service
         private static readonly PropertyChangedEventArgs totalProgressCompleteChangeArgs =
             ObservableHelper.CreateArgs<DelegatingCommandProgress>(x => x.IsTotalProgressComplete);
 
-        readonly object _lock = new object();
-
         /// <summary>
         /// This overload subscribes to neither the collection nor property changes, so its total is
         /// never recalculated or announced.

@@ -175,6 +175,8 @@ namespace GurLoader.Service.HotKeyManager
                 return;
             if (isDisposing)
             {
+                // Later saves of the preferences must not rebind on the disposed host.
+                this.appPreferences.PreferencesSaved -= OnPreferencesSaved;
                 var disposableHost = this.HotkeyHost as IDisposable;
                 if (disposableHost != null)
                 {

@@ -87,12 +87,12 @@ namespace GurLoader
 
             MessageProcessingService messageProcessingService = new MailslotMessageProcessingService(taskBuilderService, dispatcher, this.AppPreferences);
 
-            ListenerLoop listenerLook = new ListenerLoop(this.AppPreferences, messageProcessingService, this.AppConfiguration);
+            ListenerLoop listenerLoop = new ListenerLoop(this.AppPreferences, messageProcessingService, this.AppConfiguration);
 
             // Subscribe before Start so that no command prepared by the loop is missed.
-            listenerLook.CommandPrepared += this.OnCommandPrepared;
+            listenerLoop.CommandPrepared += this.OnCommandPrepared;
 
-            listenerLook.Start();
+            listenerLoop.Start();
         }
 
         protected virtual ImgurAuthProvider CreateAuthProvider(bool isAnonymous, IDispatcher dispatcher)

@@ -81,7 +81,7 @@ namespace GurLoader.Preferences
             }
         }
 
-        private RegistrationTokenContext registartionTokens;        
+        private RegistrationTokenContext registrationTokens;        
 
         private bool isAuthContextTypeChanged;
 
@@ -203,12 +203,12 @@ namespace GurLoader.Preferences
         {
             get
             {
-                return registartionTokens;
+                return registrationTokens;
             }
 
             set
             {
-                registartionTokens = value;
+                registrationTokens = value;
                 NotifyPropertyChanged(RegistrationTokensChangeArgs);
                 IsDirty = true;
             }

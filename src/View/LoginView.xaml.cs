@@ -7,7 +7,7 @@ namespace GurLoader.View
 {
     /// <summary>
     /// Interaction logic for LoginView.xaml: the browser opens on the view model's CurrentUri and
-    /// hands each navigation to its NavigatedCommnad.
+    /// hands each navigation to its NavigatedCommand.
     /// </summary>
     [ExcludeFromCodeCoverage]
     public partial class LoginView : Window, IWindow
@@ -20,7 +20,7 @@ namespace GurLoader.View
 
         private void OnNavigated(object sender, NavigationEventArgs e)
         {
-            ((LoginViewModel)this.DataContext).NavigatedCommnad.Execute(e);
+            ((LoginViewModel)this.DataContext).NavigatedCommand.Execute(e);
         }
 
         public void CloseWindow()

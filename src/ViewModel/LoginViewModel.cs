@@ -30,7 +30,7 @@ namespace GurLoader.ViewModel
         /// <param name="loginUri">The uree of the login URI</param>
         public LoginViewModel(Uri loginUri)
         {
-            // Rejecting null here, and assigning only non-null values in NavigatedCommnad, means
+            // Rejecting null here, and assigning only non-null values in NavigatedCommand, means
             // CurrentUri is never null.
             if (loginUri == null)
             {
@@ -66,7 +66,7 @@ namespace GurLoader.ViewModel
         /// <summary>
         /// Holds the commnad to fire when the browse control has been navigated to a URI
         /// </summary>
-        public RelayCommand<object> NavigatedCommnad
+        public RelayCommand<object> NavigatedCommand
         {
             get
             {

@@ -122,9 +122,9 @@ namespace GurLoader.Service
                     }
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                    foreach (CommandProgress newCommandProgressItem in e.OldItems)
+                    foreach (CommandProgress oldCommandProgressItem in e.OldItems)
                     {
-                        newCommandProgressItem.PropertyChanged -= OnChildPropertyChanged;
+                        oldCommandProgressItem.PropertyChanged -= OnChildPropertyChanged;
                     }
                     break;
             }

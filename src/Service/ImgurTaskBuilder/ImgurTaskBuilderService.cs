@@ -62,18 +62,18 @@ namespace GurLoader.Service.ImgurTaskBuilder
 
                     // If the token is cancelled first, this continuation is cancelled instead of
                     // running. The image is then not marked complete and its data is not disposed.
-                    var imageUploadStatusTask = imageUploadTask.ContinueWith(antecedents =>
+                    var imageUploadStatusTask = imageUploadTask.ContinueWith(antecedent =>
                     {
                         imgProgress.ProgressPercentage = 100;
                         imgProgress.Status = "Image upload complete.";
-                        imgProgress.Result = antecedents.Result;
+                        imgProgress.Result = antecedent.Result;
 
                         progress.Report(commandProgress);
 
                         // Disposal waits until here so the image data stays open for the whole
                         // upload.
                         if (disposeImages) image.ImageData.Dispose();
-                        return antecedents.Result;
+                        return antecedent.Result;
                     }, cancellationToken);
 
                     imageUploadStatusTasks.Add(imageUploadStatusTask);
@@ -92,14 +92,14 @@ namespace GurLoader.Service.ImgurTaskBuilder
                     return new AlbumUploadResult(albumInfo);
                 });
 
-                var synchronizationTask = creationTask.ContinueWith(antecedents =>
+                var synchronizationTask = creationTask.ContinueWith(antecedent =>
                 {
                     commandProgress.ProgressPercentage = 100;
                     commandProgress.Status = "Album creation complete.";
-                    commandProgress.Result = antecedents.Result;
+                    commandProgress.Result = antecedent.Result;
 
                     progress.Report(commandProgress);
-                    return antecedents.Result;
+                    return antecedent.Result;
                 }, cancellationToken);
 
 
@@ -180,16 +180,16 @@ namespace GurLoader.Service.ImgurTaskBuilder
 
                     imageUploadTasks.Add(imageUploadTask);
 
-                    var imageUploadStatusTask = imageUploadTask.ContinueWith(antecedents =>
+                    var imageUploadStatusTask = imageUploadTask.ContinueWith(antecedent =>
                     {
                         imgProgress.ProgressPercentage = 100;
-                        imgProgress.Status = antecedents.Result == null ? "Image upload failed." : "Image upload complete.";
-                        imgProgress.Result = antecedents.Result;
+                        imgProgress.Status = antecedent.Result == null ? "Image upload failed." : "Image upload complete.";
+                        imgProgress.Result = antecedent.Result;
 
                         progress.Report(commandProgress);
 
                         if (disposeImages) image.ImageData.Dispose();
-                        return antecedents.Result;
+                        return antecedent.Result;
                     }, cancellationToken);
 
                     imageUploadStatusTasks.Add(imageUploadStatusTask);

@@ -83,9 +83,7 @@ namespace GurLoader.Service
                             numberOfCompletedChildTasks++;
                         }
                     }
-                    var p = (double)Children.Count;
-                    var d = (double)numberOfCompletedChildTasks;
-                    total = (int)((d / p) * 100);
+                    total = (int)(((double)numberOfCompletedChildTasks / Children.Count) * 100);
                 }
                 
                 return total;

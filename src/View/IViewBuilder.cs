@@ -1,5 +1,4 @@
 using GurLoader.ViewModel;
-using GWindow = System.Windows.Window;
 
 namespace GurLoader.View {
 	public interface IViewBuilder {

@@ -16,7 +16,7 @@ namespace GurLoader.ViewModel
     /// </summary>
     public class GurLoaderViewModel : INotifyPropertyChanged
     {
-        private static readonly PropertyChangedEventArgs commandProgressChangeArgs = commandProgressChangeArgs = ObservableHelper.CreateArgs<GurLoaderViewModel>(x => x.CommandProgress);
+        private static readonly PropertyChangedEventArgs commandProgressChangeArgs = ObservableHelper.CreateArgs<GurLoaderViewModel>(x => x.CommandProgress);
         private IDelegatingCommandProgress commandProgress;
         /// <summary>
         /// All three arguments are required. Progress reports only reach this model through the

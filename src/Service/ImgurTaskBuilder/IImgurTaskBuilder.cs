@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Threading;
-using GalaSoft.MvvmLight.Threading;
 using GurLoader.Util;
 using Imgur.Net;
 using Imgur.Net.Auth;
